@@ -105,6 +105,7 @@ public class GameScene : MonoBehaviour
                 touchAllowed = false;
                 gameEnded = true;
                 UpdateTxt(txtTime, "0");
+                AudioPlay.Inst.PlayTimeOut();
                 StartCoroutine(BonusTime(1f));
             }
             else

@@ -254,8 +254,9 @@ public class LevelScene : MonoBehaviour
 
     public void BtnNextClick()
     {
-        // Stops at lastPage - 1, matching the exact-multiple case where lastPage has no levels.
-        if (touchAllowed && currPage < (lastPage - 1))
+        // Stops at the last page that holds levels, which is lastPage - 1 when the level count is
+        // an exact multiple of a page.
+        if (touchAllowed && currPage < (Common.MAX_LEVEL - 1) / numPerPage)
         {
             currPage++;
             Common.ClickSound();
