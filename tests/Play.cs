@@ -17,7 +17,7 @@ using Xunit;
 public abstract class Play : IDisposable
 {
     protected const float ToTimeOver = 16.5f;
-    protected static readonly HashSet<string> Dictionary = new HashSet<string>(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "words.txt")));
+    protected static readonly HashSet<string> Dictionary = new HashSet<string>(((TextAsset)Resources.Load("words")).text.Split('\n'));
 
     readonly string prefsFile = Path.Combine(Path.GetTempPath(), "wordgame-" + Guid.NewGuid() + ".txt");
     readonly TextWriter console = Console.Out;
@@ -69,7 +69,7 @@ public abstract class Play : IDisposable
 
     protected static bool BannerShown => BannerView.Shown;
 
-    protected static string[] LevelWords(int level) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "level_" + level + ".txt")).Split('\n');
+    protected static string[] LevelWords(int level) => ((TextAsset)Resources.Load("Data/level_" + level)).text.Split('\n');
 
     protected static void OpenLevel(int level)
     {

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -116,7 +115,7 @@ public class RuleTests : Play
     {
         for (int level = 0; level < Common.MAX_LEVEL; level++)
         {
-            string[] words = ((TextAsset)Resources.Load("Data/level_" + level)).text.Split('\n');
+            string[] words = LevelWords(level);
             Assert.Equal(5, words.Length);
             Assert.All(words, w => Assert.True(w.Length >= 3 && w.Length <= 14 && Dictionary.Contains(w), w));
         }
