@@ -58,14 +58,18 @@ public class AdmobRewardedAds : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the video only if it has loaded. Otherwise the call does nothing and no reward event
-    /// follows, so the time-over screen stays up.
+    /// Shows the video only if it has loaded. Otherwise it requests a new one, as a failed load is
+    /// not requested again, and no reward event follows, so the time-over screen stays up.
     /// </summary>
     public void CallAdmobReward()
     {
         if (this.rewardBasedVideo.IsLoaded())
         {
             this.rewardBasedVideo.Show();
+        }
+        else
+        {
+            this.RequestRewardBasedVideo();
         }
     }
 

@@ -60,11 +60,13 @@ public class Ads : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call replaces the interstitial with a new request. The game scene calls this every time
-    /// it starts.
+    /// Each call destroys the interstitial and replaces it with a new request. The game scene calls
+    /// this every time it starts.
     /// </summary>
     public void RequestInter0()
     {
+        if (this.interstitial0 != null)
+            this.interstitial0.Destroy();
         this.interstitial0 = new InterstitialAd(admobAdsId0);
         AdRequest request = new AdRequest.Builder().Build();
         interstitial0.LoadAd(request);

@@ -73,7 +73,7 @@ public class GameScene : MonoBehaviour
         words = GetLevelInfo("Data/level_" + level);
         MessALst(words);
 
-        // The level ends when score reaches the number of lines in the level file.
+        // The level ends when score reaches the number of words (non-empty lines) in the level file.
         MAX_SCORE = words.Count;
         UpdateTxt(txtComplete, score.ToString() + "/" + MAX_SCORE.ToString());
 
@@ -521,7 +521,8 @@ public class GameScene : MonoBehaviour
         for (int i = 0; i < lineArr.Length; i++)
         {
             lineArr[i] = lineArr[i].Replace("\n", string.Empty).Replace("\r", string.Empty);
-            lst.Add(lineArr[i]);
+            if (lineArr[i].Length > 0)
+                lst.Add(lineArr[i]);
         }
         return lst;
     }

@@ -195,8 +195,8 @@ public class LevelScene : MonoBehaviour
         // recomputed from that height instead.
         if (sizeY > Screen.height * Common.H_LIMIT)
         {
-            dw = Screen.height * Common.H_LIMIT / (col + space);
-            gapSize = (Screen.height * Common.H_LIMIT - col * dw) / (col + 1);
+            dw = Screen.height * Common.H_LIMIT / (row + space);
+            gapSize = (Screen.height * Common.H_LIMIT - row * dw) / (row + 1);
         }
 
         _dw = dw;

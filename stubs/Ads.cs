@@ -1,7 +1,7 @@
 // Stand-in for the AdMob (GoogleMobileAds.Api) and Unity Ads (UnityEngine.Advertisements)
-// plug-ins. Nothing is fetched: loads succeed at once, the banner's state is kept for the screen,
-// an interstitial shows once per load, and a rewarded video plays a few seconds of game time
-// before it rewards, unless it is skipped.
+// plug-ins. Nothing is fetched: loads succeed at once (a test may make rewarded loads fail), the
+// banner's state is kept for the screen, an interstitial shows once per load, and a rewarded
+// video plays a few seconds of game time before it rewards, unless it is skipped.
 using System;
 using UnityEngine;
 
@@ -47,6 +47,7 @@ namespace GoogleMobileAds.Api
             finished = skipped = null;
             UnityEngine.Advertisements.Advertisement.isInitialized = false;
             RewardBasedVideoAd.Instance = new RewardBasedVideoAd();
+            RewardBasedVideoAd.LoadsFail = false;
             BannerView.Shown = false;
         }
     }
@@ -109,6 +110,8 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded() => loaded;
 
+        public void Destroy() => loaded = false;
+
         public void Show()
         {
             if (!loaded)
@@ -135,12 +138,22 @@ namespace GoogleMobileAds.Api
 
         public static RewardBasedVideoAd Instance { get; internal set; } = new RewardBasedVideoAd();
 
+        /// <summary>
+        /// While set, as when the network is down, a load fails and raises FailedToLoad.
+        /// </summary>
+        public static bool LoadsFail { get; set; }
+
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
+            if (LoadsFail)
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+                return;
+            }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -100,6 +102,25 @@ public class JobTests : Play
         Wait(0.8f);
         Assert.Null(Find("letterShow(Clone)"));
         Assert.Equal(5, Options().Count);
+    }
+
+    [Fact]
+    public void ALevelFileEndingInANewlineStillHoldsItsFiveWords()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "level_0.txt");
+        string words = File.ReadAllText(file);
+        File.WriteAllText(file, words + "\n");
+        try
+        {
+            OpenLevel(0);
+            Assert.Equal("0/5", Text("txtComplete"));
+            SolveLevel();
+            Assert.True(Shown("canvasSuccess"));
+        }
+        finally
+        {
+            File.WriteAllText(file, words);
+        }
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,28 @@ public class RuleTests : Play
         Assert.True(Shown("canvasTimeOver"));
         Assert.Equal("0", Text("txtTime"));
         Assert.Equal(5, Common.GetInt(Common.KEY_REWARD_COUNT));
+    }
+
+    [Fact]
+    public void AnAdMobVideoThatFailedToLoadIsRequestedAgainWhenAskedFor()
+    {
+        OpenLevel(0);
+        Wait(ToTimeOver);
+        Common.SetInt(Common.KEY_REWARD_COUNT, 1);
+        RewardBasedVideoAd.LoadsFail = true;
+        Press("BtnBonusTimeClick");
+        Wait(3.5f);
+        Assert.Contains("HandleRewardBasedVideoFailedToLoad", Output);
+
+        RewardBasedVideoAd.LoadsFail = false;
+        Wait(ToTimeOver);
+        Common.SetInt(Common.KEY_REWARD_COUNT, 1);
+        Press("BtnBonusTimeClick");
+        Assert.True(Shown("canvasTimeOver"));
+        Common.SetInt(Common.KEY_REWARD_COUNT, 1);
+        Press("BtnBonusTimeClick");
+        Wait(3.5f);
+        Assert.False(Shown("canvasTimeOver"));
     }
 
     [Fact]
