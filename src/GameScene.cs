@@ -49,7 +49,7 @@ public class GameScene : MonoBehaviour
     {
         // With a half-height of Screen.height / 200, one world unit spans 100 screen pixels. For
         // example, a height of 1920 gives a size of 9.6.
-        Camera.main.orthographicSize = ((float)Screen.height / 100f) / 2f;
+        Camera.main.orthographicSize = Screen.height / 100f / 2f;
         Application.targetFrameRate = 60;
         // The object is not kept across loads. A reloaded scene's instance takes over because the
         // destroyed old one compares equal to null.
@@ -264,7 +264,7 @@ public class GameScene : MonoBehaviour
         }
         else
         {
-            var seq = optInstArr[n].transform.DOMove(gLetterPosArr[0, gMissingIndex], timeMove).SetLoops(2, LoopType.Yoyo).OnComplete(() =>
+            optInstArr[n].transform.DOMove(gLetterPosArr[0, gMissingIndex], timeMove).SetLoops(2, LoopType.Yoyo).OnComplete(() =>
             {
                 touchAllowed = true;
             });
@@ -273,10 +273,10 @@ public class GameScene : MonoBehaviour
 
     GameObject InstGO(GameObject _go, Vector2 _pos, float _dw, int zOrder)
     {
-        GameObject goInst = (GameObject)Instantiate(_go, _pos, Quaternion.identity);
+        GameObject goInst = Instantiate(_go, _pos, Quaternion.identity);
         // Scales by _dw over the sprite's pixel width, so every prefab renders at the same target
         // width whatever its source size.
-        float wScale = _dw / (float)_go.GetComponent<SpriteRenderer>().sprite.rect.width;
+        float wScale = _dw / _go.GetComponent<SpriteRenderer>().sprite.rect.width;
         goInst.transform.localScale = new Vector2(wScale, wScale);
         goInst.GetComponent<SpriteRenderer>().sortingOrder = zOrder;
         // The text draws one order above its own sprite.
@@ -362,28 +362,28 @@ public class GameScene : MonoBehaviour
     public Vector2[,] GetOptPos(int row, int col, ref float _dw)
     {
         Vector2[,] dArr = new Vector2[row, col];
-        float optCol = (float)col + 2f;
-        float dw = (float)Screen.width / optCol;
-        float dstw = ((float)Screen.width - (float)col * dw) / ((float)col + 1);
+        float optCol = col + 2f;
+        float dw = Screen.width / optCol;
+        float dstw = (Screen.width - col * dw) / (col + 1);
 
-        float totalHeight = (float)row * dw + ((float)row - 1f) * dstw;
+        float totalHeight = row * dw + (row - 1f) * dstw;
         if (totalHeight > Screen.height * Common.H_LIMIT)
         {
-            dw = ((float)Screen.height * Common.H_LIMIT) / optCol;
-            dstw = ((float)Screen.height * Common.H_LIMIT - (float)col * dw) / ((float)col + 1);
+            dw = Screen.height * Common.H_LIMIT / optCol;
+            dstw = (Screen.height * Common.H_LIMIT - col * dw) / (col + 1);
         }
         _dw = dw;
 
-        totalHeight = (float)row * dw + ((float)row - 1f) * dstw;
+        totalHeight = row * dw + (row - 1f) * dstw;
 
-        float striX = ((float)Screen.width - optCol * dw) / 2f;
-        float striY = ((float)Screen.height * 0.3f);
+        float striX = (Screen.width - optCol * dw) / 2f;
+        float striY = Screen.height * 0.3f;
         for (int i = 0; i < row; i++)
         {
-            float tmpx = striX - (float)dw / 2;
+            float tmpx = striX - dw / 2;
             for (int j = 0; j < col; j++)
             {
-                tmpx += (float)dstw + (float)dw;
+                tmpx += dstw + dw;
                 dArr[i, j] = Camera.main.ScreenToWorldPoint(new Vector2(tmpx, striY));
             }
         }
@@ -400,15 +400,15 @@ public class GameScene : MonoBehaviour
         int minCol = 7;
         if (col > minCol)
             minCol = col;
-        float dw = ((float)Screen.width - Common.H_P * (float)Screen.width) / (float)minCol;
-        float strix = ((float)Screen.width - (float)col * dw) / 2f;
+        float dw = (Screen.width - Common.H_P * Screen.width) / minCol;
+        float strix = (Screen.width - col * dw) / 2f;
         _dw = dw;
 
-        float striy = ((float)Screen.height * 0.75f);
+        float striy = Screen.height * 0.75f;
 
         for (int i = 0; i < row; i++)
         {
-            float tmpx = strix - (float)dw / 2;
+            float tmpx = strix - dw / 2;
             for (int j = 0; j < col; j++)
             {
                 tmpx += dw;
@@ -436,7 +436,7 @@ public class GameScene : MonoBehaviour
 
         Vector2 centerPos = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2f, Screen.height / 2f));
         Vector2 upPos = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2f, Screen.height * 0.7f));
-        GameObject showInst = InstGO(letterShowPrefab, centerPos, 0.5f * (float)Screen.width, Common.LETTER_ORDER);
+        GameObject showInst = InstGO(letterShowPrefab, centerPos, 0.5f * Screen.width, Common.LETTER_ORDER);
         showInst.GetComponentInChildren<TextMeshPro>().text = currWord;
         float timeShowUp = 0.6f;
         showInst.transform.DOMove(upPos, timeShowUp).OnComplete(() =>
