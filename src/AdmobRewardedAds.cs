@@ -35,8 +35,7 @@ public class AdmobRewardedAds : MonoBehaviour
     /// </summary>
     void Start()
     {
-        string appId = androidAppId;
-        MobileAds.Initialize(appId);
+        MobileAds.Initialize(androidAppId);
 
         rewardBasedVideo = RewardBasedVideoAd.Instance;
         rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
@@ -51,10 +50,8 @@ public class AdmobRewardedAds : MonoBehaviour
 
     private void RequestRewardBasedVideo()
     {
-        string adUnitId = androidAdmobRewardId;
-
         AdRequest request = new AdRequest.Builder().Build();
-        this.rewardBasedVideo.LoadAd(request, adUnitId);
+        this.rewardBasedVideo.LoadAd(request, androidAdmobRewardId);
     }
 
     /// <summary>

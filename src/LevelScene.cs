@@ -177,13 +177,6 @@ public class LevelScene : MonoBehaviour
     {
         Vector2[,] vArr = new Vector2[row, col];
 
-        float width = btnPrefab.GetComponent<SpriteRenderer>().sprite.rect.width;
-
-        if (width < btnPrefab.GetComponent<SpriteRenderer>().sprite.rect.height)
-        {
-            width = btnPrefab.GetComponent<SpriteRenderer>().sprite.rect.height;
-        }
-
         float space = 2;
         // Each cell is the screen width split into col + 2 parts; with a 1080 pixel width and 4
         // columns a cell is 180 pixels.
