@@ -95,9 +95,8 @@ public class LevelScene : MonoBehaviour
         GetSidePos(ref gLeftPosArr, ref gRightPosArr);
         gInstArr = new GameObject[ROW, COL];
 
-        // Despite the name this is the zero-based level index of the first button on the page, and
-        // it counts up per button.
-        int page = numPerPage * _currPage;
+        // The zero-based level index of the first button on the page; it counts up per button.
+        int level = numPerPage * _currPage;
 
         for (int i = 0; i < ROW; i++)
         {
@@ -120,24 +119,24 @@ public class LevelScene : MonoBehaviour
                 GameObject go = InstGO(btnPrefab, pos, gDesignWidth, Common.BTN_ORDER);
                 // The trailing level index is what Update parses back out of the name, so the four
                 // underscore-separated parts must stay in this order.
-                go.name = "btn_" + i + "_" + j + "_" + page;
+                go.name = "btn_" + i + "_" + j + "_" + level;
                 gInstArr[i, j] = go;
 
                 // Levels up to and including the furthest reached show their one-based number;
                 // later ones get the lock sprite and keep the prefab text.
-                if (page <= maxReachLevel)
+                if (level <= maxReachLevel)
                 {
-                    go.GetComponentInChildren<TextMeshPro>().text = (page + 1).ToString();
+                    go.GetComponentInChildren<TextMeshPro>().text = (level + 1).ToString();
                 }
                 else
                 {
                     go.GetComponent<SpriteRenderer>().sprite = lockPrefab.GetComponent<SpriteRenderer>().sprite;
                 }
 
-                page++;
+                level++;
                 // Stops filling once the last level is placed, leaving the remaining cells of the
                 // final row null.
-                if (page >= Common.MAX_LEVEL)
+                if (level >= Common.MAX_LEVEL)
                 {
                     bStop = true;
                     break;
@@ -294,7 +293,7 @@ public class LevelScene : MonoBehaviour
             }
         }
 
-        float speed = 0.4f;
+        float moveTime = 0.4f;
         for (int i = 0; i < ROW; i++)
         {
             for (int j = 0; j < COL; j++)
@@ -302,7 +301,7 @@ public class LevelScene : MonoBehaviour
                 if(goBackupArr[i,j] != null)
                 {
                     GameObject instGO = goBackupArr[i, j];
-                    instGO.transform.DOMove(gLeftPosArr[i, j], speed).OnComplete(() => Destroy(instGO));
+                    instGO.transform.DOMove(gLeftPosArr[i, j], moveTime).OnComplete(() => Destroy(instGO));
                 }
             }
         }
@@ -316,14 +315,14 @@ public class LevelScene : MonoBehaviour
             {
                 if (gInstArr[i, j] != null)
                 {
-                    gInstArr[i, j].transform.DOMove(gPosArr[i, j], speed);
+                    gInstArr[i, j].transform.DOMove(gPosArr[i, j], moveTime);
                 }
             }
         }
 
         // Input stays blocked a little past the tween time so a second page change cannot start
         // mid-slide.
-        StartCoroutine(MoveComplete(speed + 0.1f));
+        StartCoroutine(MoveComplete(moveTime + 0.1f));
     }
 
     void MoveToRight(int _currPage)
@@ -339,7 +338,7 @@ public class LevelScene : MonoBehaviour
             }
         }
 
-        float speed = 0.4f;
+        float moveTime = 0.4f;
         for (int i = 0; i < ROW; i++)
         {
             for (int j = 0; j < COL; j++)
@@ -347,7 +346,7 @@ public class LevelScene : MonoBehaviour
                 if (goBackupArr[i, j] != null)
                 {
                     GameObject instGO = goBackupArr[i, j];
-                    instGO.transform.DOMove(gRightPosArr[i, j], speed).OnComplete(() => Destroy(instGO));
+                    instGO.transform.DOMove(gRightPosArr[i, j], moveTime).OnComplete(() => Destroy(instGO));
                 }
             }
         }
@@ -360,12 +359,12 @@ public class LevelScene : MonoBehaviour
             {
                 if (gInstArr[i, j] != null)
                 {
-                    gInstArr[i, j].transform.DOMove(gPosArr[i, j], speed);
+                    gInstArr[i, j].transform.DOMove(gPosArr[i, j], moveTime);
                 }
             }
         }
 
-        StartCoroutine(MoveComplete(speed + 0.1f));
+        StartCoroutine(MoveComplete(moveTime + 0.1f));
     }
 
     IEnumerator MoveComplete(float time)
