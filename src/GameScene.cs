@@ -178,34 +178,34 @@ public class GameScene : MonoBehaviour
                     // InitOptLetters, or the parse fails.
                     string[] strArr = hit.transform.name.Split('_');
                     int optNum = int.Parse(strArr[1]);
-                    string rightLetter = strArr[2];
-                    string tObject = string.Empty;
+                    string pickedLetter = strArr[2];
+                    string guessWord = string.Empty;
 
                     for (int i = 0; i < currWord.Length; i++)
                     {
                         if (i == gMissingIndex)
-                            tObject += rightLetter;
+                            guessWord += pickedLetter;
                         else
-                            tObject += currWord[i].ToString();
+                            guessWord += currWord[i].ToString();
                     }
 
-                    if (tObject.ToLower() == currWord.ToLower())
+                    if (guessWord.ToLower() == currWord.ToLower())
                     {
                         //right move
-                        MoveLetter(optNum, 0.3f, rightLetter, 0);
+                        MoveLetter(optNum, 0.3f, pickedLetter, 0);
                         ResetTime();
                     }
-                    else if (IsRightWord(tObject))
+                    else if (IsRightWord(guessWord))
                     {
-                        currWord = tObject;
-                        MoveLetter(optNum, 0.3f, rightLetter, 0);
+                        currWord = guessWord;
+                        MoveLetter(optNum, 0.3f, pickedLetter, 0);
                         ResetTime();
                     }
                     else
                     {
                         //wrong move
                         float waitTime = 0.4f;
-                        MoveLetter(optNum, waitTime, rightLetter, 1);
+                        MoveLetter(optNum, waitTime, pickedLetter, 1);
                         // A wrong pick costs 33% of MAX_TIME, truncated: 0.33 * 15 = 4.95 becomes
                         // 4 seconds. A result at or below zero ends the game on the next tick.
                         timeCount -= (int)(0.33f * MAX_TIME);
@@ -259,7 +259,7 @@ public class GameScene : MonoBehaviour
                 Common.RightSound();
                 score++;
                 UpdateTxt(txtComplete, score.ToString() + "/" + MAX_SCORE.ToString());
-                StartCoroutine(RevInsts(0.4f));
+                StartCoroutine(RemoveInsts(0.4f));
             });
         }
         else
@@ -298,41 +298,41 @@ public class GameScene : MonoBehaviour
     /// Returns the right letter plus length - 1 distinct other letters, none equal to it, in
     /// shuffled order. RndInt(0, 2) yields 0 or 1.
     /// </summary>
-    List<string> MakeOptLst(string firstLetter, int length)
+    List<string> MakeOptLst(string rightLetter, int length)
     {
         List<string> lst = new List<string>();  //list word
-        lst.Add(firstLetter);
-        List<string> mylst = MakeAlpLst(alphabet); // lien tuc alphabet list
-        RevLetterFromLst(mylst, firstLetter);
+        lst.Add(rightLetter);
+        List<string> alpLst = MakeAlpLst(alphabet); // lien tuc alphabet list
+        RemoveLetterFromLst(alpLst, rightLetter);
         for (int i = 0; i < length - 1; i++)
         {
-            int pos = RndInt(0, mylst.Count);
+            int pos = RndInt(0, alpLst.Count);
 
             int r = RndInt(0, 2);
             if (r == 0)
-                lst.Add(mylst[pos]);
+                lst.Add(alpLst[pos]);
             else
-                lst.Insert(0, mylst[pos]);
-            mylst.RemoveAt(pos);
+                lst.Insert(0, alpLst[pos]);
+            alpLst.RemoveAt(pos);
         }
         MessALst(lst);
         return lst;
     }
 
-    void RevLetterFromLst(List<string> lst, string _letter)
+    void RemoveLetterFromLst(List<string> lst, string _letter)
     {
-        int revPos = -1;
+        int removePos = -1;
         for (int i = 0; i < lst.Count; i++)
         {
             if (lst[i].ToLower() == _letter.ToLower())
             {
-                revPos = i;
+                removePos = i;
                 break;
             }
         }
 
-        if (revPos > -1)
-            lst.RemoveAt(revPos);
+        if (removePos > -1)
+            lst.RemoveAt(removePos);
     }
     int RndInt(int start, int end)
     {
@@ -421,7 +421,7 @@ public class GameScene : MonoBehaviour
     /// <summary>
     /// Clears the board, floats the completed word upward, and only then moves to the next word.
     /// </summary>
-    IEnumerator RevInsts(float waitTime)
+    IEnumerator RemoveInsts(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         for (int i = 0; i < optInstArr.Length; i++)
