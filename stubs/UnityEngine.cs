@@ -345,7 +345,7 @@ namespace UnityEngine
     /// </summary>
     public static class PlayerPrefs
     {
-        static string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WordGame", "prefs.txt");
+        static string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "WordGame", "prefs.txt");
         static Dictionary<string, int> values;
 
         public static string FilePath
